@@ -431,12 +431,18 @@ namespace AddinExpress.AddIns.xlFillBlankCells
 
     /// <summary>
     /// The version check comes first, so unsupported Office versions never see the trial form or
-    /// the dialog.
+    /// the dialog. Protected View comes next: it gets its message and nothing else.
     /// </summary>
     private void DoButtonClick()
     {
       if (!CheckForSupportedExcelVersion())
       {
+        return;
+      }
+      if (IsProtectedView())
+      {
+        DevExpress.XtraEditors.XtraMessageBox.Show(Consts.msgProtectViewMode,
+          "Fill Blank Cells for Microsoft Excel", MessageBoxButtons.OK, MessageBoxIcon.Warning);
         return;
       }
       ShowTrialForm();
