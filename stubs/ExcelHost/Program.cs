@@ -27,7 +27,7 @@ static class Program
 
     // As Excel does: open the workbook, then load each add-in with LoadBehavior 3 by its ProgId.
     var excel = new Excel._Application();
-    Excel.Workbook book = excel.Workbooks.Open(args[0]);
+    excel.Workbooks.Open(args[0]);
     ((Excel.Worksheet)excel.ActiveSheet).get_Range(args[1]).Select();
     using (RegistryKey addins = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Office\Excel\Addins"))
       foreach (string progId in addins.GetSubKeyNames())
