@@ -162,12 +162,12 @@ namespace AddinExpress.AddIns.xlFillBlankCells
         }
         rng = adxRangeUtils.RangeByAddressLocal(this.address);
         areas = rng.Areas;
-        if (areas.Count != 1 || adxRangeUtils.RowsCount(rng) < 2)
+        int rows = adxRangeUtils.RowsCount(rng);
+        if (areas.Count != 1 || rows < 2)
         {
           ShowWarning(Consts.msgWarningRangeIsNotValid);
           return;
         }
-        int rows = adxRangeUtils.RowsCount(rng);
         int columns = adxRangeUtils.ColumnsCount(rng);
         object[,] values = new object[rows, columns];
         bool[,] blanks = new bool[rows, columns];

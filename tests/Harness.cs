@@ -58,9 +58,10 @@ namespace xlFillBlankCells.Tests
         .Concat(Find<ADXCommandBarButton>(module).Select(b => b.Enabled)).ToArray();
     }
 
-    public static string Cells(Excel._Application app, string address = "A1:D6")
+    /// <summary>A1:D6 of the active sheet, rows split by ';'.</summary>
+    public static string Cells(Excel._Application app)
     {
-      var range = ((Excel.Worksheet)app.ActiveSheet).get_Range(address);
+      var range = ((Excel.Worksheet)app.ActiveSheet).get_Range("A1:D6");
       return string.Join(";", Enumerable.Range(1, 6).Select(row => string.Join(",",
         Enumerable.Range(1, 4).Select(column => ((Excel.Range)range[row, column]).Value))));
     }
