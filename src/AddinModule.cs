@@ -626,11 +626,19 @@ namespace AddinExpress.AddIns.xlFillBlankCells
           // The placeholder must be written before the dialog opens and cleared after it closes.
           // The cursor is restored in between so Excel does not keep the dialog's cursor.
           ModifyLatestCell(sel as Excel.Range);
-          Excel.XlMousePointer OldCursor = ExcelApp.Cursor;
-          FillBlankCellsForm FillBlankCellsDlg = new FillBlankCellsForm(address);
-          FillBlankCellsDlg.ShowDialog();
-          ExcelApp.Cursor = OldCursor;
-          RestoreLatestCell();
+          try
+          {
+            Excel.XlMousePointer OldCursor = ExcelApp.Cursor;
+            using (FillBlankCellsForm FillBlankCellsDlg = new FillBlankCellsForm(address))
+            {
+              FillBlankCellsDlg.ShowDialog();
+            }
+            ExcelApp.Cursor = OldCursor;
+          }
+          finally
+          {
+            RestoreLatestCell();
+          }
           // The address is a local-format string, so it is resolved with the local-address helper.
           rng = adxRangeUtils.RangeByAddressLocal(address);
           if (rng != null)
@@ -642,7 +650,6 @@ namespace AddinExpress.AddIns.xlFillBlankCells
       catch (System.Exception LErr)
       {
         // Any COM or dialog failure is logged and swallowed, so a click never raises into Excel.
-        // If it throws before RestoreLatestCell runs, the placeholder cell stays written.
         AddinExpress.XL.Log.AddException(" #### AddinModule.ShowMainDialog", LErr.Message);
       }
       finally
@@ -652,6 +659,11 @@ namespace AddinExpress.AddIns.xlFillBlankCells
           Marshal.ReleaseComObject(sel);
         }
         sel = null;
+        if (rng != null)
+        {
+          Marshal.ReleaseComObject(rng);
+        }
+        rng = null;
       }
     }
 

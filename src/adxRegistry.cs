@@ -25,7 +25,10 @@ namespace AddinExpress.AddIns.xlFillBlankCells
             RegistryKey AddinKey = Registry.CurrentUser.OpenSubKey(ARegistryPath, true);
 
             if (AddinKey != null)
+            {
                 this.RegKey = AddinKey.CreateSubKey("Settings");
+                AddinKey.Close();
+            }
 
             this.RegKeyADX = Registry.CurrentUser.OpenSubKey(@"Software\Add-in Express\Fill Blank Cells for Excel", true);
 			if ( RegKeyADX == null)
