@@ -282,8 +282,7 @@ namespace AddinExpress.AddIns.xlFillBlankCells
       Log.AddMessage(" #### AddinModule.CheckForSupportedExcelVersion");
       if (adxExcelUtils.Application.appVersion == ExcelVersion.evOLD)
       {
-        System.Reflection.Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
-        string assemblyVersion = thisExe.GetName().Version.ToString();
+        string assemblyVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
         DevExpress.XtraEditors.XtraMessageBox.Show(String.Format(" Sorry, {0} version {1} " +
           "does not support your Microsoft Office version.\n\r\n\rPlease go to ixnenex.com website to " +
           "check for updates or email to support@ixnenex.com.",
@@ -484,7 +483,7 @@ namespace AddinExpress.AddIns.xlFillBlankCells
               {
                 // A locked cell on a protected sheet cannot be written, so it is left unchanged
                 // and restoreLatestCell stays false.
-                if ((bool)NextCell.Locked && (bool)excelSheet.ProtectContents)
+                if ((bool)NextCell.Locked && excelSheet.ProtectContents)
                 {
                   return;
                 }
@@ -492,7 +491,7 @@ namespace AddinExpress.AddIns.xlFillBlankCells
                 {
                   // The value is read late-bound with the English culture. Null means the cell is
                   // empty, which is the only case that gets the placeholder.
-                  if ((object)NextCell.GetType().InvokeMember("Value", System.Reflection.BindingFlags.GetProperty,
+                  if (NextCell.GetType().InvokeMember("Value", System.Reflection.BindingFlags.GetProperty,
                   null, NextCell, null, adxExcelUtils.Application.EnglishCulture) == null)
                   {
                     NextCell.GetType().InvokeMember("Value", System.Reflection.BindingFlags.SetProperty,

@@ -34,7 +34,6 @@ namespace AddinExpress.AddIns.xlFillBlankCells
                 { Log.AddException(" #### ClipboardDataSaver.SaveClipboardData() GetFormats", e.Message); }
                 if (formats != null)
                 {
-                    object obj = null;
                     foreach (string format in formats)
                     {
                         // A failure on one format is logged and the loop goes on, so the other
@@ -46,10 +45,9 @@ namespace AddinExpress.AddIns.xlFillBlankCells
                                 continue;
                             if (dataObject.GetDataPresent(format))
                             {
-                                obj = dataObject.GetData(format);
                                 // Add would throw on a duplicate format name, but that exception
                                 // is caught here per format.
-                                clipboardData.Add(format, obj);
+                                clipboardData.Add(format, dataObject.GetData(format));
                             }
                         }
                         catch (Exception e)
@@ -73,11 +71,9 @@ namespace AddinExpress.AddIns.xlFillBlankCells
                 {
                     try
                     {
-                        object value;
                         foreach (string format in clipboardData.Keys)
                         {
-                            value = clipboardData[format];
-                            dataObject.SetData(format, value);
+                            dataObject.SetData(format, clipboardData[format]);
                         }
                     }
                     catch (Exception e)

@@ -223,7 +223,7 @@ namespace AddinExpress.AddIns.xlFillBlankCells
               try
               {
                 // A locked cell on a protected sheet can't be written: it is counted and reported.
-                if ((bool)sheet.ProtectContents && (bool)cell.Locked)
+                if (sheet.ProtectContents && (bool)cell.Locked)
                   lockedCells++;
                 else
                   cell.GetType().InvokeMember("Value", BindingFlags.SetProperty, null, cell,
