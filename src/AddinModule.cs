@@ -283,11 +283,9 @@ namespace AddinExpress.AddIns.xlFillBlankCells
       if (adxExcelUtils.Application.appVersion == ExcelVersion.evOLD)
       {
         string assemblyVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
-        DevExpress.XtraEditors.XtraMessageBox.Show(String.Format(" Sorry, {0} version {1} " +
-          "does not support your Microsoft Office version.\n\r\n\rPlease go to ixnenex.com website to " +
-          "check for updates or email to support@ixnenex.com.",
-          "Fill Blank Cells for Microsoft Excel", assemblyVersion),
-          "Fill Blank Cells for Microsoft Excel", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        DevExpress.XtraEditors.XtraMessageBox.Show(String.Format(Consts.msgNotSupportVersion,
+          Consts.ProductName, assemblyVersion),
+          Consts.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         return (false);
       }
       return (true);
@@ -441,7 +439,7 @@ namespace AddinExpress.AddIns.xlFillBlankCells
       if (IsProtectedView())
       {
         DevExpress.XtraEditors.XtraMessageBox.Show(Consts.msgProtectViewMode,
-          "Fill Blank Cells for Microsoft Excel", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+          Consts.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         return;
       }
       ShowTrialForm();
@@ -618,8 +616,8 @@ namespace AddinExpress.AddIns.xlFillBlankCells
           address = (sel as Excel.Range).get_AddressLocal();
           if (!CheckForFullColumns(sel as Excel.Range))
           {
-            MessageBox.Show("The selection is not valid!\nIt must contain one block of contiguous cells and at least two data rows.",
-              "Fill Blank Cells for Excel", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show(Consts.msgWarningRangeIsNotValid,
+              Consts.ProductNameShort, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             return;
           }
           // The placeholder must be written before the dialog opens and cleared after it closes.
