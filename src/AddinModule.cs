@@ -701,20 +701,20 @@ namespace AddinExpress.AddIns.xlFillBlankCells
     private void OnExcelEventsWindowDeactivate(object sender, object hostObj, object window)
     {
       Log.AddMessage(" #### AddinModule.OnExcelEventsWindowDeactivate");
-      Excel.Workbooks wookbooks = null;
+      Excel.Workbooks workbooks = null;
       try
       {
-        wookbooks = ExcelApp.Workbooks;
+        workbooks = ExcelApp.Workbooks;
         // Buttons are disabled only when at most one workbook is open. Otherwise the next
         // activation event decides.
-        if (wookbooks.Count <= 1)
+        if (workbooks.Count <= 1)
         {
           this.EnableButtons(false);
         }
       }
       finally
       {
-        adxUtils.ReleaseComObject(wookbooks);
+        adxUtils.ReleaseComObject(workbooks);
       }
     }
 
